@@ -1,6 +1,5 @@
 namespace CaoProv.Amazon.AWSS3
 {
-    using ORiN2.CAO.Provider.Interop;
     using ORiN2.ManagedCaoProvBase;
     using System;
     using System.Collections.Generic;

@@ -3,7 +3,6 @@ namespace CaoProv.Amazon.AWSS3
     using CaoProv.Amazon.AWSS3.Configuration;
     using CaoProv.Amazon.AWSS3.IO;
     using Microsoft.Win32;
-    using ORiN2.CAO.Provider.Interop;
     using ORiN2.CAO.Provider.Utility;
     using ORiN2.ManagedCaoProvBase;
     using System;

@@ -10,6 +10,9 @@ namespace CaoProv.Amazon.AWSS3 {
         PERFORMANCE = 0x8,
         TRACE = 0x4,
         WARNING = 0x2,
-        ERROR = 0x1
+        ERROR = 0x1,
+        Error = ERROR,
+        TokuiInfo = 0x20,
+        TokuiWarning = 0x40
     };
 }

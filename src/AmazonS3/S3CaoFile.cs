@@ -6,7 +6,6 @@ using System.Text;
 using System.Configuration.Install;
 using System.Collections.Concurrent;
 using ORiN2.CAO.Provider.Utility;
-using ORiN2.CAO.Provider;
 using CaoProv.Amazon.AWSS3.AmazonS3;
 using CaoProv.Amazon.AWSS3.Configuration;
 using CaoProv.Amazon.AWSS3.IO;
