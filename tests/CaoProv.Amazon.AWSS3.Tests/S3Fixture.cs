@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using CaoProv.Amazon.AWSS3;
+using Xunit;
+
+// The tests share one bucket and the provider's static client cache, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace CaoProv.Amazon.AWSS3.Tests
 {
