@@ -321,7 +321,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 assertObjectDeleted();
                 OptionStringParser opt = new OptionStringParser(bstrOption);
                 // With no Filter option, every entry matches.
-                string filter = "*.*";
+                string filter = "*";
                 if(opt.ContainsKey("Filter"))
                 {
                     filter = opt["Filter"] as string;

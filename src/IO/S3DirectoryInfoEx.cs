@@ -251,9 +251,9 @@ namespace CaoProv.Amazon.AWSS3.IO
             IS3Object result = null;
 
             if (type == FileSystemType.Directory) {
-                // The folder is created through the SDK first. Key normalisation below only
-                // affects the wrapper's key.
-                var dirInfo = _dirInfo.CreateSubdirectory(s3ObjectName);
+                // The folder is created through the SDK first, with its '/' turned to the SDK's '\',
+                // so a folder name such as "sub/" makes the key "sub/".
+                var dirInfo = _dirInfo.CreateSubdirectory(System.IO.UnixPath.ToWindowsPath(s3ObjectName));
                 if (!objectKeyName.EndsWith(System.IO.UnixPath.DirectorySeparatorChar.ToString()) && 
                     !objectKeyName.EndsWith(System.IO.WindowsPath.DirectorySeparatorChar.ToString()))
                 {

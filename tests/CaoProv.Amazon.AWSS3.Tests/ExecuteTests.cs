@@ -45,6 +45,7 @@ namespace CaoProv.Amazon.AWSS3.Tests
             Assert.Equal("b", File.ReadAllText(Path.Combine(local, "b.txt")));
             controller.Execute("download", new object[] { uploaded + "sub/b.txt", Path.Combine(local, "renamed.txt"), true });
             Assert.Equal("b", File.ReadAllText(Path.Combine(local, "renamed.txt")));
+            Assert.Throws<ArgumentException>(() => controller.Execute("DOWNLOAD", new object[] { uploaded + "sub/b.txt", Path.Combine(local, "NUL.txt"), true }));
 
             controller.Execute("DOWNLOAD", new object[] { bucketFolder, local, true });
             Assert.Equal("b", File.ReadAllText(Path.Combine(local, bucketFolder.Trim('/'), Path.GetFileName(source), "sub", "b.txt")));
