@@ -55,7 +55,29 @@ namespace ORiN2.ManagedCaoProvBase
         public abstract object Value { get; set; }
     }
 
-    public abstract class CaoManagedProvControllerBase : CaoManagedProvBase
+    /// <summary>
+    /// What the controller, robot, task and extension objects share: commands and variables.
+    /// </summary>
+    public abstract class CaoManagedProvObjectBase : CaoManagedProvBase
+    {
+        public object Execute(string bstrCommand, object vntParam)
+        {
+            return FinalExecute(bstrCommand, vntParam);
+        }
+
+        public CaoManagedProvVariableBase AddVariable(string bstrName, string bstrOption)
+        {
+            return AddChild(CreateVariable(bstrName, bstrOption), bstrName, bstrOption);
+        }
+
+        public abstract object get_VariableNames(string bstrOption);
+
+        protected abstract object FinalExecute(string bstrCommand, object vntParam);
+
+        protected abstract CaoManagedProvVariableBase CreateVariable(string name, string option);
+    }
+
+    public abstract class CaoManagedProvControllerBase : CaoManagedProvObjectBase
     {
         private static readonly HashSet<Type> registeredTypes = new HashSet<Type>();
 
@@ -77,19 +99,9 @@ namespace ORiN2.ManagedCaoProvBase
             registeredTypes.Remove(t);
         }
 
-        public object Execute(string bstrCommand, object vntParam)
-        {
-            return FinalExecute(bstrCommand, vntParam);
-        }
-
         public CaoManagedProvFileBase AddFile(string bstrName, string bstrOption)
         {
             return AddChild(CreateFile(bstrName, bstrOption), bstrName, bstrOption);
-        }
-
-        public CaoManagedProvVariableBase AddVariable(string bstrName, string bstrOption)
-        {
-            return AddChild(CreateVariable(bstrName, bstrOption), bstrName, bstrOption);
         }
 
         public CaoManagedProvRobotBase AddRobot(string bstrName, string bstrOption)
@@ -107,13 +119,7 @@ namespace ORiN2.ManagedCaoProvBase
             return AddChild(CreateExtension(bstrName, bstrOption), bstrName, bstrOption);
         }
 
-        public abstract object get_VariableNames(string bstrOption);
-
-        protected abstract object FinalExecute(string bstrCommand, object vntParam);
-
         protected abstract CaoManagedProvFileBase CreateFile(string name, string option);
-
-        protected abstract CaoManagedProvVariableBase CreateVariable(string name, string option);
 
         protected abstract CaoManagedProvRobotBase CreateRobot(string name, string option);
 
@@ -122,21 +128,9 @@ namespace ORiN2.ManagedCaoProvBase
         protected abstract CaoManagedProvExtensionBase CreateExtension(string name, string option);
     }
 
-    public abstract class CaoManagedProvRobotBase : CaoManagedProvBase
+    public abstract class CaoManagedProvRobotBase : CaoManagedProvObjectBase
     {
-        public object Execute(string bstrCommand, object vntParam)
-        {
-            return FinalExecute(bstrCommand, vntParam);
-        }
-
-        public CaoManagedProvVariableBase AddVariable(string bstrName, string bstrOption)
-        {
-            return AddChild(CreateVariable(bstrName, bstrOption), bstrName, bstrOption);
-        }
-
         public abstract object ID { get; set; }
-
-        public abstract object get_VariableNames(string bstrOption);
 
         public abstract void Accelerate(int lAxis, float fAccel, float fDecel);
 
@@ -161,58 +155,23 @@ namespace ORiN2.ManagedCaoProvBase
         public abstract void Unchuck(string bstrOption);
 
         public abstract void Unhold(string bstrOption);
-
-        protected abstract object FinalExecute(string bstrCommand, object vntParam);
-
-        protected abstract CaoManagedProvVariableBase CreateVariable(string name, string option);
     }
 
-    public abstract class CaoManagedProvTaskBase : CaoManagedProvBase
+    public abstract class CaoManagedProvTaskBase : CaoManagedProvObjectBase
     {
-        public object Execute(string bstrCommand, object vntParam)
-        {
-            return FinalExecute(bstrCommand, vntParam);
-        }
-
-        public CaoManagedProvVariableBase AddVariable(string bstrName, string bstrOption)
-        {
-            return AddChild(CreateVariable(bstrName, bstrOption), bstrName, bstrOption);
-        }
-
         public abstract object ID { get; set; }
 
         public abstract string FileName { get; }
-
-        public abstract object get_VariableNames(string bstrOption);
 
         public abstract void Delete(string bstrOption);
 
         public abstract void Start(int lMode, string bstrOption);
 
         public abstract void Stop(int lMode, string bstrOption);
-
-        protected abstract object FinalExecute(string bstrCommand, object vntParam);
-
-        protected abstract CaoManagedProvVariableBase CreateVariable(string name, string option);
     }
 
-    public abstract class CaoManagedProvExtensionBase : CaoManagedProvBase
+    public abstract class CaoManagedProvExtensionBase : CaoManagedProvObjectBase
     {
-        public object Execute(string bstrCommand, object vntParam)
-        {
-            return FinalExecute(bstrCommand, vntParam);
-        }
-
-        public CaoManagedProvVariableBase AddVariable(string bstrName, string bstrOption)
-        {
-            return AddChild(CreateVariable(bstrName, bstrOption), bstrName, bstrOption);
-        }
-
-        public abstract object get_VariableNames(string bstrOption);
-
-        protected abstract object FinalExecute(string bstrCommand, object vntParam);
-
-        protected abstract CaoManagedProvVariableBase CreateVariable(string name, string option);
     }
 
     public abstract class CaoManagedProvFileBase : CaoManagedProvBase
