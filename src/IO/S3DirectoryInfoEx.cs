@@ -659,6 +659,11 @@ namespace CaoProv.Amazon.AWSS3.IO
             //ターゲットの取得し、存在チェック
             //ターゲットがファイルの場合失敗
             var parent = root.GetS3Object(destPath);
+            // Without a trailing '/', a folder that does not exist yet is created in its parent.
+            var newFolder = parent == null && !UnixPath.IsFolderString(destInputpath);
+            if (newFolder) {
+                parent = root.GetS3Object(UnixPath.GetParentPath(destPath));
+            }
             if (parent == null || parent is S3FileInfoEx) {
                 throw new IOException("Invalid file path is specified.");
             }
@@ -673,6 +678,11 @@ namespace CaoProv.Amazon.AWSS3.IO
             {
                 fullpath = UnixPath.AddEndSeparator(UnixPath.Combine(parent.FullName, Name));
                 dest = root.GetS3Object(fullpath);
+            }
+            else if (newFolder)
+            {
+                fullpath = destPath;
+                dest = null;
             }
             else 
             {

@@ -120,6 +120,8 @@ namespace CaoProv.Amazon.AWSS3.Tests
             Assert.Equal("b", controller.root.GetS3Object(top + "dest/sub/b.txt").GetString());
             sub.Copy(top + "dest", "");
             Assert.Equal("b", controller.root.GetS3Object(top + "dest/b.txt").GetString());
+            sub.Copy("renamed", "");
+            Assert.Equal("b", controller.root.GetS3Object(top + "renamed/b.txt").GetString());
             Assert.Throws<IOException>(() => sub.Copy(top + "sub", ""));
             Assert.Equal("first", sub.AddFile("a", "FileName=a.txt").Value);
         }
@@ -142,6 +144,9 @@ namespace CaoProv.Amazon.AWSS3.Tests
             Assert.Null(controller.root.GetS3Object(top + "sub/"));
             Assert.Equal("a", controller.root.GetS3Object(top + "dest/sub/b.txt").GetString());
             Assert.NotNull(controller.root.GetS3Object(top + "dest/sub/inner/"));
+            controller.AddFile("moved", "FileName=dest/sub/,Path=" + top).Move(top + "moved", "");
+            Assert.Null(controller.root.GetS3Object(top + "dest/sub/"));
+            Assert.Equal("a", controller.root.GetS3Object(top + "moved/b.txt").GetString());
         }
 
         [Fact]
