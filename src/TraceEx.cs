@@ -90,7 +90,7 @@ namespace CaoProv.Amazon.AWSS3
             #endregion
 
             // Only the exact string "true" turns on file logging. "True" leaves it off.
-            if (config.AppSettings.Settings["TraceOutput"].Value == "true")
+            if (config.AppSettings.Settings["TraceOutput"]?.Value == "true")
             {
                 // ログ設定
                 string traceFile = config.AppSettings.Settings["TraceFile"]?.Value ?? "AmazonS3Log.txt";

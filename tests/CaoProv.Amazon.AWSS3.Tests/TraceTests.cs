@@ -18,6 +18,9 @@ namespace CaoProv.Amazon.AWSS3.Tests
             int listeners = Trace.Listeners.Count;
             try
             {
+                File.WriteAllText(config, original.Replace("<add key=\"TraceOutput\" value=\"false\" />", ""));
+                TraceEx.setTraceSettings();
+                Assert.Equal(listeners, Trace.Listeners.Count);
                 File.WriteAllText(config, original.Replace("AmazonS3Log.txt", "trace-test.txt"));
                 TraceEx.setTraceSettings();
                 Assert.Equal(listeners, Trace.Listeners.Count);
