@@ -118,12 +118,12 @@ namespace CaoProv.Amazon.AWSS3.IO
             if (!S3Cache.Keys.Contains(bucketName)) {
                 throw new DirectoryNotFoundException("No such file or directory.");
             }
+            //src local path 不正チェック
+            assertInvalidPath(srcLocalPath);
             //local path確認
             if (!File.Exists(srcLocalPath) && !Directory.Exists(srcLocalPath)) {
                 throw new IOException("No such file or directory.");
             }
-            //src local path 不正チェック
-            assertInvalidPath(srcLocalPath);
             
             // Attributes are read after the existence check, so a path that vanishes in between
             // throws here.
@@ -464,6 +464,7 @@ namespace CaoProv.Amazon.AWSS3.IO
         /// <param name="overwrite">ローカルファイルを上書きするか</param>
         public override void Download(String localPath, Boolean overwrite)
         {
+            assertInvalidPath(localPath);
             // An existing file at localPath is refused, since the folder must be created there.
             if (File.Exists(localPath))
             {

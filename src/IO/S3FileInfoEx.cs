@@ -96,6 +96,7 @@ namespace CaoProv.Amazon.AWSS3.IO
         /// <param name="overwrite">上書き指定（trueなら上書き）</param>
         public override void Download(String localPath, Boolean overwrite)
         {
+            assertInvalidPath(localPath);
             //指定パスがが存在する場合は、パスの情報の記載が見
             if (File.Exists(localPath) || Directory.Exists(localPath))
             {
@@ -183,11 +184,8 @@ namespace CaoProv.Amazon.AWSS3.IO
         {
             using (var binaryReader = fileInfo.OpenRead())
             {
-                var buffer = new Byte[binaryReader.Length];
-                // A single Read call may fill fewer bytes than Length; the return value is not
-                // checked.
-                binaryReader.Read(buffer, 0, buffer.Length);
-                return buffer;
+                // ReadBytes reads until Length bytes have come or the stream ends.
+                return new BinaryReader(binaryReader).ReadBytes((Int32)binaryReader.Length);
             }
         }
 
