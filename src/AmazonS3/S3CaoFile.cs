@@ -40,7 +40,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.Attribute");
+                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Attribute");
                 }
             }
         }
@@ -60,7 +60,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.Size");
+                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Size");
                 }
             }
         }
@@ -78,7 +78,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                         return System.IO.Path.GetExtension(currentObject.Name);
                     } else
                     {
-                        throw new System.NotSupportedException("This function is not supported.");
+                        throw new System.NotSupportedException(ExceptionMessage.NotSupportedFunction);
                     }
                 }
                 catch(Exception ex)
@@ -88,7 +88,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.Type");
+                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Type");
                 }
             }
         }
@@ -111,7 +111,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.DateLastModified");
+                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.DateLastModified");
                 }
             }
         }
@@ -140,7 +140,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.Value::get");
+                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Value::get");
                 }
             }
             set
@@ -166,7 +166,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.Value::set");
+                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Value::set");
                 }
             }
         }
@@ -187,7 +187,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.Path");
+                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Path");
                 }
             }
         }
@@ -206,13 +206,13 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 parser.parseOption(bstrOption);
                 if(string.IsNullOrEmpty(parser.fileName))
                 {
-                    throw new System.ArgumentException(string.Format("This Parameter is required. Parameter Name={0}", "FileName"));
+                    throw new System.ArgumentException(string.Format(ExceptionMessage.ArgumentNull, "FileName"));
                 }
                 // Backslashes are refused in both branches, so only the Unix separator can split a
                 // name into path parts.
                 if(parser.fileName.Contains(WindowsPath.DirectorySeparatorChar))
                 {
-                    throw new System.IO.IOException("Invalid file path is specified.");
+                    throw new System.IO.IOException(ExceptionMessage.InvalidFilePath);
                 }
                 if(parent is S3CaoFile)
                 {
@@ -220,7 +220,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                     // string may, so a file cannot be placed in a nested folder from here.
                     if(!UnixPath.IsFolderString(parser.fileName) && parser.fileName.Contains(UnixPath.DirectorySeparatorChar))
                     {
-                        throw new System.IO.IOException("Invalid file path is specified.");
+                        throw new System.IO.IOException(ExceptionMessage.InvalidFilePath);
                     }
                     S3CaoFile parentS3File = parent as S3CaoFile;
                     if(parentS3File.currentObject is CaoProv.Amazon.AWSS3.IO.S3DirectoryInfoEx)
@@ -232,14 +232,14 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                         currentObject = GetObject(parentS3Object, UnixPath.Combine(parentS3Object.FullName, parser.fileName));
                         if(!parser.createFlag && currentObject == null)
                         {
-                            throw new System.IO.IOException("No such file or directory.");
+                            throw new System.IO.IOException(ExceptionMessage.NotFoundFileOrDirectory);
                         }
                         // Creation goes through the parent folder object, with the name and type
                         // taken from the option.
                         currentObject = currentObject ?? parentS3File.currentObject.Create(parser.fileName, parser.fileType);
                     } else
                     {
-                        throw new System.NotSupportedException("This function is not supported.");
+                        throw new System.NotSupportedException(ExceptionMessage.NotSupportedFunction);
                     }
                 } else
                 {
@@ -250,30 +250,30 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                         // filePath are exactly "/", which is the root itself.
                         if(parser.fileName != UnixPath.DirectorySeparatorChar.ToString() || parser.filePath != UnixPath.DirectorySeparatorChar.ToString())
                         {
-                            throw new System.IO.IOException("Invalid file path is specified.");
+                            throw new System.IO.IOException(ExceptionMessage.InvalidFilePath);
                         }
                     }
                     if(!WindowsPath.IsPathRooted(parser.filePath))
                     {
-                        throw new System.IO.IOException("Must be an absolute path.");
+                        throw new System.IO.IOException(ExceptionMessage.PathRootedError);
                     }
                     // filePath is resolved from the controller's root, and it must name a folder;
                     // a missing path or a file both fail.
                     CaoProv.Amazon.AWSS3.IO.IS3Object parentS3Object = parentController.root.GetS3Object(parser.filePath);
                     if(parentS3Object == null)
                     {
-                        throw new System.IO.DirectoryNotFoundException("No such file or directory.");
+                        throw new System.IO.DirectoryNotFoundException(ExceptionMessage.NotFoundFileOrDirectory);
                     }
                     if(parentS3Object is CaoProv.Amazon.AWSS3.IO.S3FileInfoEx)
                     {
-                        throw new System.IO.IOException("Invalid file path is specified.");
+                        throw new System.IO.IOException(ExceptionMessage.InvalidFilePath);
                     }
                     // The lookup starts from the root using the combined full path, not from
                     // parentS3Object.
                     currentObject = GetObject(parentController.root, UnixPath.Combine(parentS3Object.FullName, parser.fileName));
                     if(!parser.createFlag && currentObject == null)
                     {
-                        throw new System.IO.IOException("No such file or directory.");
+                        throw new System.IO.IOException(ExceptionMessage.NotFoundFileOrDirectory);
                     }
                     currentObject = currentObject ?? parentS3Object.Create(parser.fileName, parser.fileType);
                 }
@@ -285,8 +285,8 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.FinalInitialize");
-                TraceEx.TraceInformation("Comand Parameter = [{0}]", string.Format("bstrName=[{0}],bstrOption=[{1}]", bstrName ?? "null", bstrOption ?? "null"));
+                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.FinalInitialize");
+                TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrName=[{0}],bstrOption=[{1}]", bstrName ?? "null", bstrOption ?? "null"));
             }
         }
         protected override ORiN2.ManagedCaoProvBase.CaoManagedProvFileBase CreateFile(string name, string option)
@@ -301,7 +301,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                     return new S3CaoFile();
                 } else
                 {
-                    throw new System.NotSupportedException("This function is not supported.");
+                    throw new System.NotSupportedException(ExceptionMessage.NotSupportedFunction);
                 }
             }
             catch(Exception ex)
@@ -311,7 +311,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.CreateFile");
+                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.CreateFile");
             }
         }
         public override object get_FileNames(string bstrOption)
@@ -357,8 +357,8 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.get_FileNames");
-                TraceEx.TraceInformation("Comand Parameter = [{0}]", string.Format("bstrOption=[{0}]", bstrOption ?? "null"));
+                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.get_FileNames");
+                TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrOption=[{0}]", bstrOption ?? "null"));
             }
         }
         public override void Copy(string bstrName, string bstrOption)
@@ -369,7 +369,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 // even when the source object is gone.
                 if(bstrName.Contains(WindowsPath.DirectorySeparatorChar))
                 {
-                    throw new System.IO.IOException("Invalid file path is specified.");
+                    throw new System.IO.IOException(ExceptionMessage.InvalidFilePath);
                 }
                 assertObjectDeleted();
                 OptionStringParser opt = new OptionStringParser(bstrOption);
@@ -378,7 +378,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 // value must parse as a bool, such as "true" or "False", or the call fails.
                 if(opt.ContainsKey("Overwrite") && !bool.TryParse(opt["Overwrite"], out overwrite))
                 {
-                    throw new System.ArgumentException(string.Format("This Parameter is required. Parameter Name={0}", "Overwrite"));
+                    throw new System.ArgumentException(string.Format(ExceptionMessage.ArgumentNull, "Overwrite"));
                 }
                 currentObject.CopyTo(bstrName, overwrite);
             }
@@ -389,8 +389,8 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.Copy");
-                TraceEx.TraceInformation("Comand Parameter = [{0}]", string.Format("bstrName=[{0}],bstrOption=[{1}]", bstrName ?? "null", bstrOption ?? "null"));
+                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Copy");
+                TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrName=[{0}],bstrOption=[{1}]", bstrName ?? "null", bstrOption ?? "null"));
             }
         }
         public override void Move(string bstrName, string bstrOption)
@@ -402,7 +402,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 bool overwrite = false;
                 if(opt.ContainsKey("Overwrite") && !bool.TryParse(opt["Overwrite"], out overwrite))
                 {
-                    throw new System.ArgumentException(string.Format("This Parameter is required. Parameter Name={0}", "Overwrite"));
+                    throw new System.ArgumentException(string.Format(ExceptionMessage.ArgumentNull, "Overwrite"));
                 }
                 currentObject.MoveTo(bstrName, overwrite);
             }
@@ -413,8 +413,8 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.Move");
-                TraceEx.TraceInformation("Comand Parameter = [{0}]", string.Format("bstrName=[{0}],bstrOption=[{1}]", bstrName ?? "null", bstrOption ?? "null"));
+                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Move");
+                TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrName=[{0}],bstrOption=[{1}]", bstrName ?? "null", bstrOption ?? "null"));
             }
         }
         public override void Delete(string bstrOption)
@@ -432,8 +432,8 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation("{0} command was executed.", "S3CaoFile.Delete");
-                TraceEx.TraceInformation("Comand Parameter = [{0}]", string.Format("bstrOption=[{0}]", bstrOption ?? "null"));
+                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Delete");
+                TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrOption=[{0}]", bstrOption ?? "null"));
             }
         }
         /// <summary>
@@ -445,7 +445,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
         {
             if(!currentObject.Exists)
             {
-                throw new System.IO.IOException("No such file or directory.");
+                throw new System.IO.IOException(ExceptionMessage.NotFoundFileOrDirectory);
             }
         }
         private CaoProv.Amazon.AWSS3.IO.IS3Object GetObject(CaoProv.Amazon.AWSS3.IO.IS3Object s3Object, string path)

@@ -31,7 +31,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             // Construction fails for a missing folder, so every live instance refers to a folder
             // that existed when it was built.
             if (!_dirInfo.Exists) {
-                throw new DirectoryNotFoundException("No such file or directory.");
+                throw new DirectoryNotFoundException(ExceptionMessage.NotFoundFileOrDirectory);
             }
         }
 
@@ -57,7 +57,7 @@ namespace CaoProv.Amazon.AWSS3.IO
 
                 //説明 : 無効な文字列を指定した場合、APNortheast1が返ってくる。
                 if (endpoint.DisplayName == RegionEndpoint.GetBySystemName("xxxx").DisplayName) {
-                    throw new ArgumentException("Wrong argument specification.");
+                    throw new ArgumentException(ExceptionMessage.WrongArgument);
                 }
             }
 
@@ -85,7 +85,7 @@ namespace CaoProv.Amazon.AWSS3.IO
                 dirInfo.Create();
             }
             else {
-                throw new DirectoryNotFoundException("No such file or directory.");
+                throw new DirectoryNotFoundException(ExceptionMessage.NotFoundFileOrDirectory);
             }
 
             // The cache is keyed by bucket name. A second GetRoot for the same bucket replaces the
@@ -116,13 +116,13 @@ namespace CaoProv.Amazon.AWSS3.IO
         public static void Upload(String bucketName, String srcLocalPath, S3ObjectVirtualPathEx destS3Path, Boolean overwrite, String strFileName = "") {
             //bucket確認
             if (!S3Cache.Keys.Contains(bucketName)) {
-                throw new DirectoryNotFoundException("No such file or directory.");
+                throw new DirectoryNotFoundException(ExceptionMessage.NotFoundFileOrDirectory);
             }
             //src local path 不正チェック
             assertInvalidPath(srcLocalPath);
             //local path確認
             if (!File.Exists(srcLocalPath) && !Directory.Exists(srcLocalPath)) {
-                throw new IOException("No such file or directory.");
+                throw new IOException(ExceptionMessage.NotFoundFileOrDirectory);
             }
             
             // Attributes are read after the existence check, so a path that vanishes in between
@@ -200,7 +200,7 @@ namespace CaoProv.Amazon.AWSS3.IO
                     }
                     else {
                         // A folder at the file's destination path is never replaced.
-                        throw new IOException("The Path already exists.");
+                        throw new IOException(ExceptionMessage.AlreadyExistsFileOrDirectory);
                     }
                 }
             }
@@ -226,7 +226,7 @@ namespace CaoProv.Amazon.AWSS3.IO
 
             // A file found at S3Path cannot hold children.
             if (s3Object is S3FileInfoEx) {
-                throw new IOException("The Path already exists.");
+                throw new IOException(ExceptionMessage.AlreadyExistsFileOrDirectory);
             }
             if (!String.IsNullOrEmpty(s3Name))
             {
@@ -348,7 +348,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             if (dirInfoEx == null)
             {
                 // Copy reports the null result as an error, whereas MoveTo silently skips copying.
-                throw new IOException("Invalid file path is specified.");
+                throw new IOException(ExceptionMessage.InvalidFilePath);
             }
             if (dirInfoEx != null)
             {
@@ -452,7 +452,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             // Deleting the bucket root is refused.
             if (FullName == System.IO.UnixPath.DirectorySeparatorChar.ToString())
             {
-                throw new NotSupportedException("This function is not supported.");
+                throw new NotSupportedException(ExceptionMessage.NotSupportedFunction);
             }
             _dirInfo.Delete(recursive);
         }
@@ -468,7 +468,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             // An existing file at localPath is refused, since the folder must be created there.
             if (File.Exists(localPath))
             {
-                throw new IOException("Invalid file path is specified.");
+                throw new IOException(ExceptionMessage.InvalidFilePath);
             }
 
             var info = new DirectoryInfo(localPath);
@@ -545,7 +545,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             if (!String.Equals(fullPath, basePath, StringComparison.OrdinalIgnoreCase) &&
                 !fullPath.StartsWith(basePath + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
             {
-                throw new IOException("Invalid file path is specified.");
+                throw new IOException(ExceptionMessage.InvalidFilePath);
             }
         }
 
@@ -618,22 +618,22 @@ namespace CaoProv.Amazon.AWSS3.IO
         #region 使用しない
         public override String GetString()
         {
-            throw new NotSupportedException("This function is not supported.");
+            throw new NotSupportedException(ExceptionMessage.NotSupportedFunction);
         }
 
         public override Byte[] GetRawData()
         {
-            throw new NotSupportedException("This function is not supported.");
+            throw new NotSupportedException(ExceptionMessage.NotSupportedFunction);
         }
 
         public override void SetString(String value)
         {
-            throw new NotSupportedException("This function is not supported.");
+            throw new NotSupportedException(ExceptionMessage.NotSupportedFunction);
         }
 
         public override void SetRawData(Byte[] value)
         {
-            throw new NotSupportedException("This function is not supported.");
+            throw new NotSupportedException(ExceptionMessage.NotSupportedFunction);
         }
 
         #endregion
@@ -646,7 +646,7 @@ namespace CaoProv.Amazon.AWSS3.IO
 
             if (String.IsNullOrEmpty(s3Path))
             {
-                throw new ArgumentException(String.Format("This Parameter is required. Parameter Name={0}", "Destination File"));
+                throw new ArgumentException(String.Format(ExceptionMessage.ArgumentNull, "Destination File"));
             }
 
             // Relative destinations are resolved against the parent of this folder, so a bare name
@@ -666,7 +666,7 @@ namespace CaoProv.Amazon.AWSS3.IO
                 parent = root.GetS3Object(UnixPath.GetParentPath(destPath));
             }
             if (parent == null || parent is S3FileInfoEx) {
-                throw new IOException("Invalid file path is specified.");
+                throw new IOException(ExceptionMessage.InvalidFilePath);
             }
 
             //最後が'/'で終わる場合は同階層にdir名でファイルがないか調べる
@@ -703,25 +703,25 @@ namespace CaoProv.Amazon.AWSS3.IO
 
             //destがファイルでないか調べる
             if (dest is S3FileInfoEx) {
-                throw new IOException("The Path already exists.");
+                throw new IOException(ExceptionMessage.AlreadyExistsFileOrDirectory);
             }
 
             //相対パスで同一ODであるが同一パスでない
             if (FullName == UnixPath.AddEndSeparator(fullpath))
             {
-                throw new IOException(String.Format("'{0}' and '{1}' are the same Directory.", FullName, fullpath));
+                throw new IOException(String.Format(ExceptionMessage.SameCopyDirectoryPath, FullName, fullpath));
             }
 
             //絶対パスで同一ODであるが同一パスでない
             if (!UnixPath.IsFolderString(s3Path) && destPath == FullName)
             {
-                throw new IOException(String.Format("'{0}' and '{1}' are the same Directory.", destPath, FullName));
+                throw new IOException(String.Format(ExceptionMessage.SameCopyDirectoryPath, destPath, FullName));
             }
 
             //移動配下チェック
             if (fullpath.StartsWith(FullName))
             {
-                throw new IOException(String.Format("'{0}' is a subdirectory of '{1}'", fullpath, FullName));
+                throw new IOException(String.Format(ExceptionMessage.SubDirectoryCopyFilePath, fullpath, FullName));
             }
 
             //移動は名称も変える

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Amazon.S3.IO;
+using CaoProv.Amazon.AWSS3.Configuration;
 
 using S3ObjectNameEx = System.String;
 using S3ObjectVirtualPathEx = System.String;
@@ -23,7 +24,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             fileInfo = currentFile;
 
             if (!fileInfo.Exists) {
-                throw new FileNotFoundException("No such file or directory.");
+                throw new FileNotFoundException(ExceptionMessage.NotFoundFileOrDirectory);
             }
         }
 
@@ -151,7 +152,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             // Unlike the folder variant, path must lie strictly below baseFolder.
             if (!fullPath.StartsWith(basePath + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
             {
-                throw new IOException("Invalid file path is specified.");
+                throw new IOException(ExceptionMessage.InvalidFilePath);
             }
         }
 
@@ -169,7 +170,7 @@ namespace CaoProv.Amazon.AWSS3.IO
         public override IEnumerable<IS3Object> EnumerateS3Objects(String searchPattern, SearchOption searchOption, S3ObjectVirtualPathEx pathAbsolute = "")
         {
             //必ずファイル配下に階層は定義しない
-            throw new NotSupportedException("This function is not supported.");
+            throw new NotSupportedException(ExceptionMessage.NotSupportedFunction);
         }
 
         public override String GetString()
@@ -210,7 +211,7 @@ namespace CaoProv.Amazon.AWSS3.IO
         public override IS3Object Create(S3ObjectNameEx s3ObjectName, FileSystemType type)
         {
             //必ずファイル配下に階層は定義しない
-            throw new NotSupportedException("This function is not supported.");
+            throw new NotSupportedException(ExceptionMessage.NotSupportedFunction);
         }
 
         private S3FileInfo getS3FileInfo(S3ObjectVirtualPathEx s3Path, Boolean overwrite)
@@ -219,7 +220,7 @@ namespace CaoProv.Amazon.AWSS3.IO
 
             if (String.IsNullOrEmpty(s3Path))
             {
-                throw new ArgumentException(String.Format("This Parameter is required. Parameter Name={0}", "Destination File"));
+                throw new ArgumentException(String.Format(ExceptionMessage.ArgumentNull, "Destination File"));
             }
 
             // When the destination ends in a separator, this file's name is appended.
@@ -242,7 +243,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             //ターゲットの取得し、存在チェック
             var parent = root.GetS3Object(destDir);
             if (parent == null) {
-                throw new IOException("Invalid file path is specified.");
+                throw new IOException(ExceptionMessage.InvalidFilePath);
             }
 
             //コピー先が存在し、且つHDDの場合は通常のコピーが同一パスに対して同名コピーは行えないので
@@ -260,7 +261,7 @@ namespace CaoProv.Amazon.AWSS3.IO
 
             //相対パスで同一Fileであるが同一パスでない
             if (FullName == destFullName) {
-                throw new IOException(String.Format("'{0}' and '{1}' are the same file.", FullName, destFullName));
+                throw new IOException(String.Format(ExceptionMessage.SameCopyFilePath, FullName, destFullName));
             }
 
             //アクセスしたが存在しない場合は、無条件処理

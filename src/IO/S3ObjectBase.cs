@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Amazon.S3;
 using Amazon.S3.IO;
+using CaoProv.Amazon.AWSS3.Configuration;
 using S3ObjectKeyEx = System.String;
 using S3ObjectVirtualPathEx = System.String;
 using S3ObjectNameEx = System.String;
@@ -90,24 +91,24 @@ namespace CaoProv.Amazon.AWSS3.IO
         {
             if (WindowsPath.isLegacyWin32StyleLongPath(path))
             {
-                throw new ArgumentException("Legacy win32 style path specified is invalid.");
+                throw new ArgumentException(ExceptionMessage.InvalidWin32LongPath);
             }
 
             if (WindowsPath.isUncPath(path))
             {
-                throw new ArgumentException("Unc path is invalid.");
+                throw new ArgumentException(ExceptionMessage.InvalidUncPath);
             }
 
             //Get file inof device names like that CON PRN(microsoft propietary file path prefix)
             if (WindowsPath.isReservedDeviceName(path))
             {
-                throw new ArgumentException("The specified device name is invalid.");
+                throw new ArgumentException(ExceptionMessage.InvalidReservedDeviceName);
             }
 
             //GODモートディレクトリの利用を不正（危険性の回避のため）
             if (WindowsPath.isIncludedGodModeDirectory(path))
             {
-                throw new ArgumentException("The specified Path including CLSID  is invalid.");
+                throw new ArgumentException(ExceptionMessage.InvalidClsidPath);
             }
         }
 
