@@ -6,6 +6,7 @@ using System.Text;
 using System.Configuration.Install;
 using System.Collections.Concurrent;
 using ORiN2.CAO.Provider.Utility;
+using ORiN2.ManagedCaoProvBase;
 using CaoProv.Amazon.AWSS3.AmazonS3;
 using CaoProv.Amazon.AWSS3.Configuration;
 using CaoProv.Amazon.AWSS3.IO;
@@ -78,7 +79,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                         return System.IO.Path.GetExtension(currentObject.Name);
                     } else
                     {
-                        throw new System.NotSupportedException(ExceptionMessage.NotSupportedFunction);
+                        throw new NotSupportedException(ExceptionMessage.NotSupportedFunction);
                     }
                 }
                 catch(Exception ex)
@@ -191,14 +192,14 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
             }
         }
-        private CaoProv.Amazon.AWSS3.IO.IS3Object currentObject;
+        private IS3Object currentObject;
         /// <summary>
         /// The name and location come from bstrOption, not bstrName. Under a file item the name is
         /// relative to that parent folder; under the controller, filePath must be absolute. In both
         /// cases an existing object is looked up first, and one is created only when createFlag is
         /// set and nothing was found.
         /// </summary>
-        protected override void FinalInitialize(string bstrName, string bstrOption, ORiN2.ManagedCaoProvBase.CaoManagedProvBase parent)
+        protected override void FinalInitialize(string bstrName, string bstrOption, CaoManagedProvBase parent)
         {
             try
             {
@@ -206,13 +207,13 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 parser.parseOption(bstrOption);
                 if(string.IsNullOrEmpty(parser.fileName))
                 {
-                    throw new System.ArgumentException(string.Format(ExceptionMessage.ArgumentNull, "FileName"));
+                    throw new ArgumentException(string.Format(ExceptionMessage.ArgumentNull, "FileName"));
                 }
                 // Backslashes are refused in both branches, so only the Unix separator can split a
                 // name into path parts.
                 if(parser.fileName.Contains(WindowsPath.DirectorySeparatorChar))
                 {
-                    throw new System.IO.IOException(ExceptionMessage.InvalidFilePath);
+                    throw new IOException(ExceptionMessage.InvalidFilePath);
                 }
                 if(parent is S3CaoFile)
                 {
@@ -220,26 +221,26 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                     // string may, so a file cannot be placed in a nested folder from here.
                     if(!UnixPath.IsFolderString(parser.fileName) && parser.fileName.Contains(UnixPath.DirectorySeparatorChar))
                     {
-                        throw new System.IO.IOException(ExceptionMessage.InvalidFilePath);
+                        throw new IOException(ExceptionMessage.InvalidFilePath);
                     }
                     S3CaoFile parentS3File = parent as S3CaoFile;
-                    if(parentS3File.currentObject is CaoProv.Amazon.AWSS3.IO.S3DirectoryInfoEx)
+                    if(parentS3File.currentObject is S3DirectoryInfoEx)
                     {
-                        CaoProv.Amazon.AWSS3.IO.IS3Object parentS3Object = parentS3File.currentObject;
+                        IS3Object parentS3Object = parentS3File.currentObject;
                         // A failed lookup returns null rather than throwing, which is what lets
                         // the createFlag check decide between reporting an error and creating the
                         // object.
                         currentObject = GetObject(parentS3Object, UnixPath.Combine(parentS3Object.FullName, parser.fileName));
                         if(!parser.createFlag && currentObject == null)
                         {
-                            throw new System.IO.IOException(ExceptionMessage.NotFoundFileOrDirectory);
+                            throw new IOException(ExceptionMessage.NotFoundFileOrDirectory);
                         }
                         // Creation goes through the parent folder object, with the name and type
                         // taken from the option.
                         currentObject = currentObject ?? parentS3File.currentObject.Create(parser.fileName, parser.fileType);
                     } else
                     {
-                        throw new System.NotSupportedException(ExceptionMessage.NotSupportedFunction);
+                        throw new NotSupportedException(ExceptionMessage.NotSupportedFunction);
                     }
                 } else
                 {
@@ -250,30 +251,30 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                         // filePath are exactly "/", which is the root itself.
                         if(parser.fileName != UnixPath.DirectorySeparatorChar.ToString() || parser.filePath != UnixPath.DirectorySeparatorChar.ToString())
                         {
-                            throw new System.IO.IOException(ExceptionMessage.InvalidFilePath);
+                            throw new IOException(ExceptionMessage.InvalidFilePath);
                         }
                     }
                     if(!WindowsPath.IsPathRooted(parser.filePath))
                     {
-                        throw new System.IO.IOException(ExceptionMessage.PathRootedError);
+                        throw new IOException(ExceptionMessage.PathRootedError);
                     }
                     // filePath is resolved from the controller's root, and it must name a folder;
                     // a missing path or a file both fail.
-                    CaoProv.Amazon.AWSS3.IO.IS3Object parentS3Object = parentController.root.GetS3Object(parser.filePath);
+                    IS3Object parentS3Object = parentController.root.GetS3Object(parser.filePath);
                     if(parentS3Object == null)
                     {
-                        throw new System.IO.DirectoryNotFoundException(ExceptionMessage.NotFoundFileOrDirectory);
+                        throw new DirectoryNotFoundException(ExceptionMessage.NotFoundFileOrDirectory);
                     }
-                    if(parentS3Object is CaoProv.Amazon.AWSS3.IO.S3FileInfoEx)
+                    if(parentS3Object is S3FileInfoEx)
                     {
-                        throw new System.IO.IOException(ExceptionMessage.InvalidFilePath);
+                        throw new IOException(ExceptionMessage.InvalidFilePath);
                     }
                     // The lookup starts from the root using the combined full path, not from
                     // parentS3Object.
                     currentObject = GetObject(parentController.root, UnixPath.Combine(parentS3Object.FullName, parser.fileName));
                     if(!parser.createFlag && currentObject == null)
                     {
-                        throw new System.IO.IOException(ExceptionMessage.NotFoundFileOrDirectory);
+                        throw new IOException(ExceptionMessage.NotFoundFileOrDirectory);
                     }
                     currentObject = currentObject ?? parentS3Object.Create(parser.fileName, parser.fileType);
                 }
@@ -289,19 +290,19 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrName=[{0}],bstrOption=[{1}]", bstrName ?? "null", bstrOption ?? "null"));
             }
         }
-        protected override ORiN2.ManagedCaoProvBase.CaoManagedProvFileBase CreateFile(string name, string option)
+        protected override CaoManagedProvFileBase CreateFile(string name, string option)
         {
             try
             {
                 assertObjectDeleted();
                 // Only folders can hold child items. The new item is returned uninitialized, and
                 // the framework then resolves it through FinalInitialize.
-                if(currentObject is CaoProv.Amazon.AWSS3.IO.S3DirectoryInfoEx)
+                if(currentObject is S3DirectoryInfoEx)
                 {
                     return new S3CaoFile();
                 } else
                 {
-                    throw new System.NotSupportedException(ExceptionMessage.NotSupportedFunction);
+                    throw new NotSupportedException(ExceptionMessage.NotSupportedFunction);
                 }
             }
             catch(Exception ex)
@@ -369,7 +370,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 // even when the source object is gone.
                 if(bstrName.Contains(WindowsPath.DirectorySeparatorChar))
                 {
-                    throw new System.IO.IOException(ExceptionMessage.InvalidFilePath);
+                    throw new IOException(ExceptionMessage.InvalidFilePath);
                 }
                 assertObjectDeleted();
                 OptionStringParser opt = new OptionStringParser(bstrOption);
@@ -378,7 +379,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 // value must parse as a bool, such as "true" or "False", or the call fails.
                 if(opt.ContainsKey("Overwrite") && !bool.TryParse(opt["Overwrite"], out overwrite))
                 {
-                    throw new System.ArgumentException(string.Format(ExceptionMessage.ArgumentNull, "Overwrite"));
+                    throw new ArgumentException(string.Format(ExceptionMessage.ArgumentNull, "Overwrite"));
                 }
                 currentObject.CopyTo(bstrName, overwrite);
             }
@@ -402,7 +403,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 bool overwrite = false;
                 if(opt.ContainsKey("Overwrite") && !bool.TryParse(opt["Overwrite"], out overwrite))
                 {
-                    throw new System.ArgumentException(string.Format(ExceptionMessage.ArgumentNull, "Overwrite"));
+                    throw new ArgumentException(string.Format(ExceptionMessage.ArgumentNull, "Overwrite"));
                 }
                 currentObject.MoveTo(bstrName, overwrite);
             }
@@ -445,12 +446,12 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
         {
             if(!currentObject.Exists)
             {
-                throw new System.IO.IOException(ExceptionMessage.NotFoundFileOrDirectory);
+                throw new IOException(ExceptionMessage.NotFoundFileOrDirectory);
             }
         }
-        private CaoProv.Amazon.AWSS3.IO.IS3Object GetObject(CaoProv.Amazon.AWSS3.IO.IS3Object s3Object, string path)
+        private IS3Object GetObject(IS3Object s3Object, string path)
         {
-            CaoProv.Amazon.AWSS3.IO.IS3Object result = null;
+            IS3Object result = null;
             // Folder objects are matched by exact type or subclass.
             if(s3Object.GetType().IsSubclassOf(typeof(S3DirectoryInfoEx)) || s3Object.GetType() == typeof(S3DirectoryInfoEx))
             {
