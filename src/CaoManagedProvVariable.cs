@@ -37,7 +37,7 @@ namespace CaoProv.Amazon.AWSS3
         /// </summary>
         protected override void FinalInitialize(string bstrName, string bstrOption, CaoManagedProvBase parent)
         {
-            string strPathOption = "";
+            string strOverwriteOption = "";
             // A direct cast: a parent that is not a controller fails here with
             // InvalidCastException.
             _clsProvCtrl = (CaoManagedProvController)parent;
@@ -46,13 +46,13 @@ namespace CaoProv.Amazon.AWSS3
             {
                 OptionStringParser Parser = new OptionStringParser(bstrOption);
                 _optionPath = Parser["Path"];
-                strPathOption = Parser["Overwrite"];
+                strOverwriteOption = Parser["Overwrite"];
             }
             // Overwrite stays false when it is absent or blank. Any text that bool.TryParse
             // rejects, such as "1" or "yes", raises ArgumentException.
-            if (!string.IsNullOrWhiteSpace(strPathOption))
+            if (!string.IsNullOrWhiteSpace(strOverwriteOption))
             {
-                if (!bool.TryParse(strPathOption, out _optionOver))
+                if (!bool.TryParse(strOverwriteOption, out _optionOver))
                 {
                     throw new ArgumentException();
                 }

@@ -163,8 +163,8 @@ namespace CaoProv.Amazon.AWSS3.IO
                 //サブのlocalPathを直列化
                 var dirInfo = new System.IO.DirectoryInfo(srcLocalPath);
                 //サブのdestpathに、directoryがなければ生成する
-                var waitSearchDirKey = System.IO.WindowsPath.Combine(createDest.S3Objectkey, dirInfo.Name);
-                var searchobject = root.GetS3Object(waitSearchDirKey);
+                var subDirKey = System.IO.WindowsPath.Combine(createDest.S3Objectkey, dirInfo.Name);
+                var searchobject = root.GetS3Object(subDirKey);
                 var getDest = (searchobject as S3DirectoryInfoEx) ?? createDest.Create(dirInfo.Name, FileSystemType.Directory) as S3DirectoryInfoEx;
                 
                 foreach (var child in dirInfo.GetFileSystemInfos())
@@ -188,8 +188,8 @@ namespace CaoProv.Amazon.AWSS3.IO
                     var name = System.IO.UnixPath.GetFileName(destS3Path);
                     // Missing parent folders are created before the file object is written.
                     var parent = root.GetS3Object(pS3Path) ?? root.Create(pS3Path,"");
-                    var parentPath = System.IO.WindowsPath.Combine(parent.S3Objectkey, name);
-                    var info = new S3FileInfo(client, bucketName, parentPath);
+                    var objectKey = System.IO.WindowsPath.Combine(parent.S3Objectkey, name);
+                    var info = new S3FileInfo(client, bucketName, objectKey);
                     info.CopyFromLocal((srcLocalPath));
                 }
                 else {
@@ -369,18 +369,18 @@ namespace CaoProv.Amazon.AWSS3.IO
         /// <summary>
         /// このオブジェクトのサブディレクトリを対象パス配下にコピーする
         /// </summary>
-        /// <param name="localPath">コピー先のパス（イメージとしてはs3ObjectのParent)を指定</param>
+        /// <param name="destPath">コピー先のパス（イメージとしてはs3ObjectのParent)を指定</param>
         /// <param name="s3Object">ローカルパスにコピーするs3Object</param>
         /// <param name="overwrite">上書き指定の有無</param>
-        public void CopyToSubDirectory(S3ObjectVirtualPathEx localPath, IS3Object s3Object, Boolean overwrite)
+        public void CopyToSubDirectory(S3ObjectVirtualPathEx destPath, IS3Object s3Object, Boolean overwrite)
         {
             //ローカルパスにサブパスを合成する
-            var localrename = s3Object.FullName.Substring(FullName.Length);
-            var destDir = UnixPath.Combine(localPath, localrename);
+            var relativePath = s3Object.FullName.Substring(FullName.Length);
+            var destDir = UnixPath.Combine(destPath, relativePath);
 
             destDir = UnixPath.AddEndSeparator(destDir);
 
-            //対象パスが存在しない場合は新たにフォルダを生成する（再帰的に処理するのでlocalPathの親フォルダは存在している）
+            //対象パスが存在しない場合は新たにフォルダを生成する（再帰的に処理するのでdestPathの親フォルダは存在している）
             var parent = root.GetS3Object(UnixPath.GetParentPath(destDir));
 
             // The target sub-folder is created under its parent before copying into it.
@@ -426,16 +426,16 @@ namespace CaoProv.Amazon.AWSS3.IO
         /// <summary>
         /// このオブジェクトのサブディレクトリを対象パス配下に移動する
         /// </summary>
-        /// <param name="localPath">移動先のパス（イメージとしてはs3ObjectのParent)を指定</param>
+        /// <param name="destPath">移動先のパス（イメージとしてはs3ObjectのParent)を指定</param>
         /// <param name="s3Object">移動するs3Object</param>
         /// <param name="overwrite">上書き指定の有無</param>
-        public void MoveToSubDirectory(S3ObjectVirtualPathEx localPath, IS3Object s3Object, Boolean overwrite)
+        public void MoveToSubDirectory(S3ObjectVirtualPathEx destPath, IS3Object s3Object, Boolean overwrite)
         {
             //ローカルパスにサブパスを合成する
-            var localrename = s3Object.FullName.Substring(FullName.Length);
-            var destDir = UnixPath.Combine(localPath, localrename);
+            var relativePath = s3Object.FullName.Substring(FullName.Length);
+            var destDir = UnixPath.Combine(destPath, relativePath);
 
-            //対象パスが存在しない場合は新たにフォルダを生成する（再帰的に処理するのでlocalPathの親フォルダは存在している）
+            //対象パスが存在しない場合は新たにフォルダを生成する（再帰的に処理するのでdestPathの親フォルダは存在している）
             var parent = root.GetS3Object(UnixPath.GetParentPath(destDir));
 
             parent.Create(UnixPath.GetFolderName(destDir), FileSystemType.Directory);
@@ -475,9 +475,9 @@ namespace CaoProv.Amazon.AWSS3.IO
 
             // The bucket root downloads its contents directly into localPath. Any other folder
             // downloads into localPath\Name.
-            var folderNameDifActiveDirType = FullName == UnixPath.DirectorySeparatorChar.ToString() ? "": Name;
+            var folderName = FullName == UnixPath.DirectorySeparatorChar.ToString() ? "": Name;
 
-            var destDir = new DirectoryInfo(System.IO.WindowsPath.Combine(info.FullName, folderNameDifActiveDirType));
+            var destDir = new DirectoryInfo(System.IO.WindowsPath.Combine(info.FullName, folderName));
             
             assertInvalidPath(destDir.FullName);
             // Rejects names such as ".." that would resolve outside the chosen local folder.
@@ -519,11 +519,11 @@ namespace CaoProv.Amazon.AWSS3.IO
         {
             //ローカルパスにサブパスを合成する
 
-            var localrename = s3Object.FullName.Substring(FullName.Length);
+            var relativePath = s3Object.FullName.Substring(FullName.Length);
 
             // The sub-folder's relative path is combined with localPath and must stay inside it
             // before it is created.
-            var destDir = new DirectoryInfo(System.IO.WindowsPath.Combine(localPath, localrename));
+            var destDir = new DirectoryInfo(System.IO.WindowsPath.Combine(localPath, relativePath));
             assertInsideFolder(localPath, destDir.FullName);
             //対象パスが存在しない場合は新たにフォルダを生成する（再帰的に処理するのでlocalPathの親フォルダは存在している）
             if (!destDir.Exists)

@@ -183,10 +183,10 @@ namespace CaoProv.Amazon.AWSS3.IO
 
         public override Byte[] GetRawData()
         {
-            using (var binaryReader = fileInfo.OpenRead())
+            using (var stream = fileInfo.OpenRead())
             {
                 // ReadBytes reads until Length bytes have come or the stream ends.
-                return new BinaryReader(binaryReader).ReadBytes((Int32)binaryReader.Length);
+                return new BinaryReader(stream).ReadBytes((Int32)stream.Length);
             }
         }
 
