@@ -45,8 +45,8 @@ namespace CaoProv.Amazon.AWSS3
             if (!string.IsNullOrWhiteSpace(bstrOption))
             {
                 OptionStringParser Parser = new OptionStringParser(bstrOption);
-                _optionPath = Parser["Path"];
-                strOverwriteOption = Parser["Overwrite"];
+                _optionPath = Parser[UserVariableOption.OptionPath];
+                strOverwriteOption = Parser[UserVariableOption.OptionOverWrite];
             }
             // Overwrite stays false when it is absent or blank. Any text that bool.TryParse
             // rejects, such as "1" or "yes", raises ArgumentException.
