@@ -152,9 +152,7 @@ namespace CaoProv.Amazon.AWSS3
             }
 
             // An empty string array is returned when no robot-level names are registered.
-            string[] arry = names.ToArray();
-
-            return arry;
+            return names.ToArray();
         }
 
         /// <summary>

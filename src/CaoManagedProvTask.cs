@@ -106,9 +106,7 @@ namespace CaoProv.Amazon.AWSS3
                 }
             }
 
-            string[] arry = names.ToArray();
-
-            return arry;
+            return names.ToArray();
         }
         /// <summary>
         /// Returns a new variable without checking the name. Validation happens in the variable's

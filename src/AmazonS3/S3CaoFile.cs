@@ -325,7 +325,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 string filter = "*";
                 if(opt.ContainsKey("Filter"))
                 {
-                    filter = opt["Filter"] as string;
+                    filter = opt["Filter"];
                 }
                 // A filter starting with '/' yields an empty array rather than an error.
                 if(filter.StartsWith(UnixPath.DirectorySeparatorChar.ToString()))

@@ -190,7 +190,7 @@ namespace CaoProv.Amazon.AWSS3.IO
                     var parent = root.GetS3Object(pS3Path) ?? root.Create(pS3Path,"");
                     var objectKey = System.IO.WindowsPath.Combine(parent.S3Objectkey, name);
                     var info = new S3FileInfo(client, bucketName, objectKey);
-                    info.CopyFromLocal((srcLocalPath));
+                    info.CopyFromLocal(srcLocalPath);
                 }
                 else {
                     //存在し上書きが許可ならば、同じパスにコピー

@@ -130,7 +130,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             }
 
             //ディレクトリがなければつくる
-            var folder = System.IO.WindowsPath.GetDirectoryName(localPath).ToString();
+            var folder = System.IO.WindowsPath.GetDirectoryName(localPath);
             if (!Directory.Exists(folder)) {
                 Directory.CreateDirectory(folder);
             }
