@@ -99,7 +99,7 @@ namespace CaoProv.Amazon.AWSS3
             }
             finally
             {
-                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "CaoManagedProvController.FinalInitialize");
+                TraceEx.TraceInformation(TraceMessage.CommandExecuted, "CaoManagedProvController.FinalInitialize");
             }
         }
 
@@ -163,7 +163,7 @@ namespace CaoProv.Amazon.AWSS3
             }
             finally
             {
-                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "CaoManagedProvController.FinalExecute");
+                TraceEx.TraceInformation(TraceMessage.CommandExecuted, "CaoManagedProvController.FinalExecute");
                 TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrCommand=[{0}]", bstrCommand ?? "null"));
             }
         }
@@ -173,7 +173,7 @@ namespace CaoProv.Amazon.AWSS3
             object[] param = vntParam as object[];
             if (param == null || param.Length != 3)
             {
-                throw new ArgumentException(ExceptionMessage.WronugNumberOfArgument);
+                throw new ArgumentException(ExceptionMessage.WrongNumberOfArgument);
             }
             return param;
         }

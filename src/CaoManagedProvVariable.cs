@@ -60,7 +60,7 @@ namespace CaoProv.Amazon.AWSS3
             
             // Runs even without options, so _optionPath always ends in "/". A missing path becomes
             // "/", and "logs" becomes "logs/".
-            _optionPath = CheckDestnationPath(_optionPath);
+            _optionPath = CheckDestinationPath(_optionPath);
 
             // A system name is accepted only if the shared map already holds it for this parent
             // type.
@@ -96,7 +96,7 @@ namespace CaoProv.Amazon.AWSS3
         /// Ensures the prefix ends with the Unix separator so it can be joined with an object name.
         /// It returns a new string and leaves the argument unchanged.
         /// </summary>
-        private string CheckDestnationPath(string strPath)
+        private string CheckDestinationPath(string strPath)
         {
             if (string.IsNullOrWhiteSpace(strPath))
             {

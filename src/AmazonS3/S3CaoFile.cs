@@ -41,7 +41,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Attribute");
+                    TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.Attribute");
                 }
             }
         }
@@ -61,7 +61,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Size");
+                    TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.Size");
                 }
             }
         }
@@ -89,7 +89,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Type");
+                    TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.Type");
                 }
             }
         }
@@ -112,7 +112,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.DateLastModified");
+                    TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.DateLastModified");
                 }
             }
         }
@@ -141,7 +141,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Value::get");
+                    TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.Value::get");
                 }
             }
             set
@@ -167,7 +167,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Value::set");
+                    TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.Value::set");
                 }
             }
         }
@@ -188,7 +188,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
                 }
                 finally
                 {
-                    TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Path");
+                    TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.Path");
                 }
             }
         }
@@ -286,7 +286,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.FinalInitialize");
+                TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.FinalInitialize");
                 TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrName=[{0}],bstrOption=[{1}]", bstrName ?? "null", bstrOption ?? "null"));
             }
         }
@@ -312,7 +312,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.CreateFile");
+                TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.CreateFile");
             }
         }
         public override object get_FileNames(string bstrOption)
@@ -358,7 +358,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.get_FileNames");
+                TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.get_FileNames");
                 TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrOption=[{0}]", bstrOption ?? "null"));
             }
         }
@@ -390,7 +390,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Copy");
+                TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.Copy");
                 TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrName=[{0}],bstrOption=[{1}]", bstrName ?? "null", bstrOption ?? "null"));
             }
         }
@@ -414,7 +414,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Move");
+                TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.Move");
                 TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrName=[{0}],bstrOption=[{1}]", bstrName ?? "null", bstrOption ?? "null"));
             }
         }
@@ -433,7 +433,7 @@ namespace CaoProv.Amazon.AWSS3.AmazonS3
             }
             finally
             {
-                TraceEx.TraceInformation(TraceMessage.CommandExexuted, "S3CaoFile.Delete");
+                TraceEx.TraceInformation(TraceMessage.CommandExecuted, "S3CaoFile.Delete");
                 TraceEx.TraceInformation(TraceMessage.CommandOption, string.Format("bstrOption=[{0}]", bstrOption ?? "null"));
             }
         }

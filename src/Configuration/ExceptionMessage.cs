@@ -30,7 +30,7 @@ namespace CaoProv.Amazon.AWSS3.Configuration
         /// {0} takes the command name that was not matched.
         /// </summary>
         public const string NotFoundExecuteCommand = "{0} command is not supported";
-        public const string WronugNumberOfArgument = "Wrong number of arguments.";
+        public const string WrongNumberOfArgument = "Wrong number of arguments.";
         public const string PathRootedError = "Must be an absolute path.";
         public const string InvalidReservedDeviceName = @"The specified device name is invalid.";
         public const string InvalidWin32LongPath = @"Legacy win32 style path specified is invalid.";

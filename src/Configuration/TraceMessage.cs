@@ -6,7 +6,7 @@ namespace CaoProv.Amazon.AWSS3.Configuration
     /// </summary>
     public static class TraceMessage
     {
-        public const string CommandExexuted = "{0} command was executed.";
+        public const string CommandExecuted = "{0} command was executed.";
         public const string CommandOption = "Comand Parameter = [{0}]";
     }
 }

@@ -63,7 +63,7 @@ namespace CaoProv.Amazon.AWSS3.Tests
             var missing = Assert.Throws<IOException>(() => controller.Execute("DOWNLOAD", new object[] { "/no-such-object", S3Fixture.LocalFolder(), true }));
             Assert.Equal(ExceptionMessage.NotFoundFileOrDirectory, missing.Message);
             var count = Assert.Throws<ArgumentException>(() => controller.Execute("UPLOAD", new object[] { "a", "/" }));
-            Assert.Equal(ExceptionMessage.WronugNumberOfArgument, count.Message);
+            Assert.Equal(ExceptionMessage.WrongNumberOfArgument, count.Message);
             Assert.Throws<ArgumentException>(() => controller.Execute("DOWNLOAD", "/"));
             var unknown = Assert.Throws<NotSupportedException>(() => controller.Execute("LIST", new object[] { "/", "/", true }));
             Assert.Equal(string.Format(ExceptionMessage.NotFoundExecuteCommand, "LIST"), unknown.Message);
