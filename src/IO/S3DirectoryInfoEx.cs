@@ -127,7 +127,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             
             // Attributes are read after the existence check, so a path that vanishes in between
             // throws here.
-            var attr = System.IO.File.GetAttributes(srcLocalPath);
+            var attr = File.GetAttributes(srcLocalPath);
             
             //------------- 指定パス情報等取得 -------------
             //ファイルからファイルへの上書きの場合dest末尾に'/'を含まないため、Pathに'/'がないパスの場合は、
@@ -135,11 +135,11 @@ namespace CaoProv.Amazon.AWSS3.IO
             if (!attr.HasFlag(FileAttributes.Directory) && destS3Path.EndsWith(UnixPath.DirectorySeparatorChar.ToString())) {
                 if (!String.IsNullOrWhiteSpace(strFileName)) {
                     //OPT引数に設定があれば対象ファイル名として処理する
-                    destS3Path = System.IO.UnixPath.Combine(destS3Path, strFileName);
+                    destS3Path = UnixPath.Combine(destS3Path, strFileName);
                 }
                 else {
                     var fileInfo = new FileInfo(srcLocalPath);
-                    destS3Path = System.IO.UnixPath.Combine(destS3Path, fileInfo.Name);
+                    destS3Path = UnixPath.Combine(destS3Path, fileInfo.Name);
                 }
 
             }
@@ -161,9 +161,9 @@ namespace CaoProv.Amazon.AWSS3.IO
                 var createDest = (s3Object as S3DirectoryInfoEx) ?? root.Create(destS3Path,"") as S3DirectoryInfoEx;
                 
                 //サブのlocalPathを直列化
-                var dirInfo = new System.IO.DirectoryInfo(srcLocalPath);
+                var dirInfo = new DirectoryInfo(srcLocalPath);
                 //サブのdestpathに、directoryがなければ生成する
-                var subDirKey = System.IO.WindowsPath.Combine(createDest.S3Objectkey, dirInfo.Name);
+                var subDirKey = WindowsPath.Combine(createDest.S3Objectkey, dirInfo.Name);
                 var searchobject = root.GetS3Object(subDirKey);
                 var getDest = (searchobject as S3DirectoryInfoEx) ?? createDest.Create(dirInfo.Name, FileSystemType.Directory) as S3DirectoryInfoEx;
                 
@@ -184,11 +184,11 @@ namespace CaoProv.Amazon.AWSS3.IO
                 //宛先にファイルが存在しない場合は新たに生成する
                 if (s3Object == null)
                 {
-                    var pS3Path = System.IO.UnixPath.GetDirectoryName(destS3Path);
-                    var name = System.IO.UnixPath.GetFileName(destS3Path);
+                    var pS3Path = UnixPath.GetDirectoryName(destS3Path);
+                    var name = UnixPath.GetFileName(destS3Path);
                     // Missing parent folders are created before the file object is written.
                     var parent = root.GetS3Object(pS3Path) ?? root.Create(pS3Path,"");
-                    var objectKey = System.IO.WindowsPath.Combine(parent.S3Objectkey, name);
+                    var objectKey = WindowsPath.Combine(parent.S3Objectkey, name);
                     var info = new S3FileInfo(client, bucketName, objectKey);
                     info.CopyFromLocal(srcLocalPath);
                 }
@@ -247,19 +247,19 @@ namespace CaoProv.Amazon.AWSS3.IO
 
         public override IS3Object Create(S3ObjectNameEx s3ObjectName, FileSystemType type)
         {
-            var objectKeyName = System.IO.WindowsPath.Combine(S3Objectkey, s3ObjectName);
+            var objectKeyName = WindowsPath.Combine(S3Objectkey, s3ObjectName);
             IS3Object result = null;
 
             if (type == FileSystemType.Directory) {
                 // The folder is created through the SDK first, with its '/' turned to the SDK's '\',
                 // so a folder name such as "sub/" makes the key "sub/".
-                var dirInfo = _dirInfo.CreateSubdirectory(System.IO.UnixPath.ToWindowsPath(s3ObjectName));
-                if (!objectKeyName.EndsWith(System.IO.UnixPath.DirectorySeparatorChar.ToString()) && 
-                    !objectKeyName.EndsWith(System.IO.WindowsPath.DirectorySeparatorChar.ToString()))
+                var dirInfo = _dirInfo.CreateSubdirectory(UnixPath.ToWindowsPath(s3ObjectName));
+                if (!objectKeyName.EndsWith(UnixPath.DirectorySeparatorChar.ToString()) && 
+                    !objectKeyName.EndsWith(WindowsPath.DirectorySeparatorChar.ToString()))
                 {
                     // A folder key always ends in '\', matching the keys built during enumeration,
                     // so FullName ends in '/'.
-                    objectKeyName += System.IO.WindowsPath.DirectorySeparatorChar;
+                    objectKeyName += WindowsPath.DirectorySeparatorChar;
                 }
                 result = new S3DirectoryInfoEx(this, dirInfo, objectKeyName);
             }
@@ -286,7 +286,7 @@ namespace CaoProv.Amazon.AWSS3.IO
         /// <param name="s3Path"></param>
         public IS3Object GetS3Object(S3ObjectVirtualPathEx s3Path, Boolean isSpecificateType)
         {
-            if (s3Path.StartsWith(System.IO.WindowsPath.DirectorySeparatorChar.ToString()) ||
+            if (s3Path.StartsWith(WindowsPath.DirectorySeparatorChar.ToString()) ||
                 s3Path.StartsWith(UnixPath.DirectorySeparatorChar.ToString()))
             {
                 if (root.FullName == s3Path) {
@@ -450,7 +450,7 @@ namespace CaoProv.Amazon.AWSS3.IO
         public override void Delete(Boolean recursive)
         {
             // Deleting the bucket root is refused.
-            if (FullName == System.IO.UnixPath.DirectorySeparatorChar.ToString())
+            if (FullName == UnixPath.DirectorySeparatorChar.ToString())
             {
                 throw new NotSupportedException(ExceptionMessage.NotSupportedFunction);
             }
@@ -477,7 +477,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             // downloads into localPath\Name.
             var folderName = FullName == UnixPath.DirectorySeparatorChar.ToString() ? "": Name;
 
-            var destDir = new DirectoryInfo(System.IO.WindowsPath.Combine(info.FullName, folderName));
+            var destDir = new DirectoryInfo(WindowsPath.Combine(info.FullName, folderName));
             
             assertInvalidPath(destDir.FullName);
             // Rejects names such as ".." that would resolve outside the chosen local folder.
@@ -523,7 +523,7 @@ namespace CaoProv.Amazon.AWSS3.IO
 
             // The sub-folder's relative path is combined with localPath and must stay inside it
             // before it is created.
-            var destDir = new DirectoryInfo(System.IO.WindowsPath.Combine(localPath, relativePath));
+            var destDir = new DirectoryInfo(WindowsPath.Combine(localPath, relativePath));
             assertInsideFolder(localPath, destDir.FullName);
             //対象パスが存在しない場合は新たにフォルダを生成する（再帰的に処理するのでlocalPathの親フォルダは存在している）
             if (!destDir.Exists)
@@ -573,10 +573,10 @@ namespace CaoProv.Amazon.AWSS3.IO
             var fileSystemInfos = _dirInfo.EnumerateFileSystemInfos("*", SearchOption.TopDirectoryOnly);
             foreach (var s3Object in fileSystemInfos)
             {
-                var path = System.IO.WindowsPath.Combine(S3Objectkey, s3Object.Name);
+                var path = WindowsPath.Combine(S3Objectkey, s3Object.Name);
                 IS3Object s3ChildObject = (s3Object.Type == FileSystemType.File)
                                             ? new S3FileInfoEx(this, s3Object as S3FileInfo, path)
-                                            : new S3DirectoryInfoEx(this, s3Object as S3DirectoryInfo, path + System.IO.WindowsPath.DirectorySeparatorChar);
+                                            : new S3DirectoryInfoEx(this, s3Object as S3DirectoryInfo, path + WindowsPath.DirectorySeparatorChar);
 
                 //sarchPatternにあっていれば 戻り値として返す。
                 if (regex.IsMatch(s3ChildObject.FullName)) {
@@ -587,14 +587,14 @@ namespace CaoProv.Amazon.AWSS3.IO
                 if ((s3Object.Type == FileSystemType.Directory) && (searchOption == SearchOption.AllDirectories)) {
                     //指定パスの要素数配列を超えない場合
                     if (!String.IsNullOrEmpty(pathAbsolute)) {
-                        var u_childname = UnixPath.PrefixPath(UnixPath.DelEndSeparator(s3ChildObject.FullName)).Split(System.IO.UnixPath.DirectorySeparatorChar);
-                        var u_parent = UnixPath.PrefixPath(pathAbsolute).Split(System.IO.UnixPath.DirectorySeparatorChar);
+                        var u_childname = UnixPath.PrefixPath(UnixPath.DelEndSeparator(s3ChildObject.FullName)).Split(UnixPath.DirectorySeparatorChar);
+                        var u_parent = UnixPath.PrefixPath(pathAbsolute).Split(UnixPath.DirectorySeparatorChar);
 
                         // Compares child and target segment by segment, so /a/b enters for /a/b/c
                         // but /a/bc does not.
                         if (u_childname.Length <= u_parent.Length) {
-                            var u_childsubpath = String.Join(System.IO.UnixPath.DirectorySeparatorChar.ToString(), u_childname, 0, u_childname.Length);
-                            var u_parentsubpath = String.Join(System.IO.UnixPath.DirectorySeparatorChar.ToString(), u_parent, 0, u_childname.Length);
+                            var u_childsubpath = String.Join(UnixPath.DirectorySeparatorChar.ToString(), u_childname, 0, u_childname.Length);
+                            var u_parentsubpath = String.Join(UnixPath.DirectorySeparatorChar.ToString(), u_parent, 0, u_childname.Length);
 
                             if (u_childsubpath == u_parentsubpath) {
                                 foreach (var subobject in s3ChildObject.EnumerateS3Objects(searchPattern, searchOption, pathAbsolute)) {

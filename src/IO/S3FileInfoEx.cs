@@ -101,22 +101,22 @@ namespace CaoProv.Amazon.AWSS3.IO
             //指定パスがが存在する場合は、パスの情報の記載が見
             if (File.Exists(localPath) || Directory.Exists(localPath))
             {
-                var attr = System.IO.File.GetAttributes(localPath);
+                var attr = File.GetAttributes(localPath);
 
                 //ディレクトリだった場合は、継続してそのフォルダにファイルを保存するための、フルバスを作成する
                 if (attr.HasFlag(FileAttributes.Directory))
                 {
                     var baseFolder = localPath;
-                    localPath = System.IO.WindowsPath.Combine(localPath, Name);
+                    localPath = WindowsPath.Combine(localPath, Name);
                     // The file name must not climb out of the chosen folder.
                     assertInsideFolder(baseFolder, localPath);
                 }
             }
             //指定パスがが存在すせず、'/'ならFOLDERを伴うパス
-            else if (System.IO.WindowsPath.IsFolderString(localPath))
+            else if (WindowsPath.IsFolderString(localPath))
             {
                 var baseFolder = localPath;
-                localPath = System.IO.WindowsPath.Combine(localPath, Name);
+                localPath = WindowsPath.Combine(localPath, Name);
                 assertInsideFolder(baseFolder, localPath);
             }
             //else指定パスがFileで完全形になっている。
@@ -130,7 +130,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             }
 
             //ディレクトリがなければつくる
-            var folder = System.IO.WindowsPath.GetDirectoryName(localPath);
+            var folder = WindowsPath.GetDirectoryName(localPath);
             if (!Directory.Exists(folder)) {
                 Directory.CreateDirectory(folder);
             }
@@ -229,7 +229,7 @@ namespace CaoProv.Amazon.AWSS3.IO
                 destPath = UnixPath.Combine(destPath, Name);
             }
 
-            if (!System.IO.WindowsPath.IsPathRooted(destPath)) {
+            if (!WindowsPath.IsPathRooted(destPath)) {
                 destPath = UnixPath.GetAbsolutePath(FullName, destPath);
             }
 
@@ -275,7 +275,7 @@ namespace CaoProv.Amazon.AWSS3.IO
             {
                 // The new key is built from the parent key and file name. The object is not
                 // created until the SDK copies or moves into it.
-                var path = System.IO.WindowsPath.Combine(parent.S3Objectkey, UnixPath.GetFileName(destPath));
+                var path = WindowsPath.Combine(parent.S3Objectkey, UnixPath.GetFileName(destPath));
                 return new S3FileInfo(S3, fileInfo.Directory.Bucket.Name, path);
             }
 

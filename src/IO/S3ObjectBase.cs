@@ -72,9 +72,9 @@ namespace CaoProv.Amazon.AWSS3.IO
             // detect the top.
             this.parent = parent ?? this as S3DirectoryInfoEx;
             this.currentS3Object = currentS3Object;
-            this.S3Objectkey = System.IO.UnixPath.ToWindowsPath(s3ObjectKey);
+            this.S3Objectkey = UnixPath.ToWindowsPath(s3ObjectKey);
             // An empty key gives FullName "/" for the bucket root.
-            this.FullName = System.IO.UnixPath.DirectorySeparatorChar + System.IO.WindowsPath.ToUnixPath(s3ObjectKey);
+            this.FullName = UnixPath.DirectorySeparatorChar + WindowsPath.ToUnixPath(s3ObjectKey);
         }
 
         /// <summary>
